@@ -9,8 +9,9 @@ using System.Runtime.Serialization;
 namespace DalnoRen.An.Client.WinApp.Model.Json
 {
     [DataContract]
-    public class SetWindowsLocationLogRequest
+    public class SetWindowsLocationLogRequest : Request
     {
+        [DataMember(Name = "data")]
         public List<LocationLog> Data { get; set; }
 
     }

@@ -1,0 +1,117 @@
+/*
+ * Talks to the management server at the ServerURL of the registry. Bodies are JSON written and
+ * read with DataContractJsonSerializer. Nothing throws out of here: any failure comes back as a
+ * response whose Error holds the message and the exception.
+ */
+using DalnoRen.An.Client.WinApp.Model.Internal;
+using DalnoRen.An.Client.WinApp.Model.Json;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Runtime.Serialization.Json;
+
+namespace DalnoRen.An.Client.WinApp.Helpers
+{
+    public class HttpHelper
+    {
+        /// <summary>
+        /// 位置情報ログを送信します。
+        /// </summary>
+        /// <param name="locs">送信する位置情報</param>
+        public static Responce SetWindowsLocationLog(List<Location> locs)
+        {
+            return Send<Responce>("SetWindowsLocationLog", () =>
+            {
+                var mobile = RegistryHelper.LoadMobile();
+                return new SetWindowsLocationLogRequest
+                {
+                    Header = new Header { Company = mobile.CompanyId, Mobile = int.Parse(mobile.DeviceId), Auth = mobile.AuthKey },
+                    Data = locs.Select(x => new LocationLog
+                    {
+                        LogTime = x.LogTime,
+                        UtcOffset = x.UtcOffset,
+                        Address = x.Address,
+                        Accuracy = x.Accuracy.ToString(CultureInfo.InvariantCulture),
+                        Longitude = x.Longitude.ToString(CultureInfo.InvariantCulture),
+                        Latitude = x.Latitude.ToString(CultureInfo.InvariantCulture),
+                        Altitude = x.Altitude.ToString(CultureInfo.InvariantCulture)
+                    }).ToList()
+                };
+            });
+        }
+
+        /// <summary>
+        /// リクエストを送信し、応答を読み込みます。
+        /// </summary>
+        /// <param name="api">ServerURL以降のパス</param>
+        /// <param name="request">POSTする本文を作る関数（nullはGET）</param>
+        private static T Send<T>(string api, Func<object> request) where T : Responce, new()
+        {
+            try
+            {
+                var url = RegistryHelper.LoadMobile().ServerURL + api;
+                byte[] body = null;
+                if (request != null)
+                {
+                    var data = request();
+                    using (var stream = new MemoryStream())
+                    {
+                        new DataContractJsonSerializer(data.GetType()).WriteObject(stream, data);
+                        body = stream.ToArray();
+                    }
+                }
+
+                byte[] reply;
+                try
+                {
+                    reply = Request(url, body, null);
+                }
+                catch (WebException ex)
+                {
+                    // 応答があればサーバーには到達している
+                    RegistryHelper.SaveIsNetworkStatus(ex.Response == null ? 0 : 1);
+                    throw;
+                }
+                RegistryHelper.SaveIsNetworkStatus(1);
+
+                using (var stream = new MemoryStream(reply))
+                {
+                    return (T)new DataContractJsonSerializer(typeof(T)).ReadObject(stream);
+                }
+            }
+            catch (Exception ex)
+            {
+                return new T { Error = new Error { Message = ex.Message, exp = ex } };
+            }
+        }
+
+        /// <summary>
+        /// 指定したプロキシ（nullは直接）でリクエストを送信します。
+        /// </summary>
+        private static byte[] Request(string url, byte[] body, IWebProxy proxy)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(url);
+            request.Proxy = proxy;
+            if (body != null)
+            {
+                request.Method = "POST";
+                request.ContentType = "application/json; charset=utf-8";
+                using (var stream = request.GetRequestStream())
+                {
+                    stream.Write(body, 0, body.Length);
+                }
+            }
+
+            using (var response = request.GetResponse())
+            using (var stream = response.GetResponseStream())
+            using (var memory = new MemoryStream())
+            {
+                stream.CopyTo(memory);
+                return memory.ToArray();
+            }
+        }
+    }
+}
