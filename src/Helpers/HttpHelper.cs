@@ -44,6 +44,15 @@ namespace DalnoRen.An.Client.WinApp.Helpers
         }
 
         /// <summary>
+        /// 逆ジオコーディングの結果を取得します。
+        /// </summary>
+        public static GeocodeResponse Geocode(double latitude, double longitude)
+        {
+            return Send<GeocodeResponse>("geocode?latlng=" + latitude.ToString(CultureInfo.InvariantCulture)
+                + "," + longitude.ToString(CultureInfo.InvariantCulture), null);
+        }
+
+        /// <summary>
         /// リクエストを送信し、応答を読み込みます。
         /// </summary>
         /// <param name="api">ServerURL以降のパス</param>

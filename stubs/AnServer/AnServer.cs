@@ -4,11 +4,13 @@
  * the registry values that the program reads, then serves HTTP on 127.0.0.1 at the port of
  * ServerURL: SetWindowsLocationLog checks company, device and auth key (else error code 2),
  * answers code 8 when the device is marked revoked, and otherwise records and prints every
- * entry it received and answers no error.
+ * entry it received and answers no error. geocode?latlng=LAT,LNG answers with the nearest entry
+ * of places.txt, as a Google-style reverse-geocoding reply with address components.
  */
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -175,6 +177,8 @@ namespace AnServer
             var uri = new Uri(new Uri("http://localhost/"), target);
             if (uri.AbsolutePath.EndsWith("/SetWindowsLocationLog"))
                 return SetWindowsLocationLog(body);
+            if (uri.AbsolutePath.EndsWith("/geocode"))
+                return Geocode(Uri.UnescapeDataString(uri.Query.Substring(uri.Query.IndexOf("latlng=") + 7)).Split(','));
             return "{\"error\":{\"code\":404,\"message\":\"Unknown API: " + uri.AbsolutePath + "\"}}";
         }
 
@@ -207,6 +211,30 @@ namespace AnServer
                     + string.Join(", ", entry.Select(x => x.Key + "=" + x.Value)));
             }
             return "{}";
+        }
+
+        private static string Geocode(string[] latlng)
+        {
+            double latitude = double.Parse(latlng[0], CultureInfo.InvariantCulture), longitude = double.Parse(latlng[1], CultureInfo.InvariantCulture);
+            var place = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "places.txt"))
+                .Where(x => !x.StartsWith("#") && x.Contains(","))
+                .Select(x => x.Split(','))
+                .OrderBy(x => Math.Pow(double.Parse(x[0], CultureInfo.InvariantCulture) - latitude, 2) + Math.Pow(double.Parse(x[1], CultureInfo.InvariantCulture) - longitude, 2))
+                .First();
+
+            // Google lists the components from the narrowest to the country.
+            var types = new[] { "country", "administrative_area_level_1", "locality", "sublocality_level_1" };
+            var components = Enumerable.Range(2, 4).Reverse().Select(i => "{\"long_name\":" + Quote(place[i]) + ",\"short_name\":"
+                + Quote(place[i]) + ",\"types\":[\"" + types[i - 2] + "\",\"political\"]}");
+            var address = string.Join(", ", Enumerable.Range(2, 4).Reverse().Select(i => place[i]));
+            Console.WriteLine("Geocode " + string.Join(",", latlng) + ": " + address);
+            return "{\"results\":[{\"types\":[\"sublocality_level_1\",\"political\"],\"formatted_address\":" + Quote(address)
+                + ",\"address_components\":[" + string.Join(",", components) + "]}],\"status\":\"OK\"}";
+        }
+
+        private static string Quote(string text)
+        {
+            return "\"" + text.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
         }
     }
 }
