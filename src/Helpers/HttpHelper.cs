@@ -76,7 +76,7 @@ namespace DalnoRen.An.Client.WinApp.Helpers
                 byte[] reply;
                 try
                 {
-                    reply = Request(url, body, null);
+                    reply = Request(url, body);
                 }
                 catch (WebException ex)
                 {
@@ -98,11 +98,72 @@ namespace DalnoRen.An.Client.WinApp.Helpers
         }
 
         /// <summary>
+        /// 設定されたプロキシを通してリクエストを送信します。
+        /// </summary>
+        private static byte[] Request(string url, byte[] body)
+        {
+            var proxy = RegistryHelper.LoadProxy();
+            var credentials = proxy.IsProxyUserSetting ? new NetworkCredential(proxy.ProxyUserId, proxy.ProxyUserPassword) : null;
+
+            // 明示的なプロキシ設定
+            if (proxy.ProxyEnable)
+            {
+                return Request(url, body, new WebProxy(proxy.ProxyAddress, proxy.ProxyPort), credentials);
+            }
+
+            var proxyApi = RegistryHelper.LoadProxyApi();
+            if (!proxyApi.HasProxySetting)
+            {
+                return Request(url, body, null, null);
+            }
+
+            // 取得済みのモードのプロキシ（NONEは直接）
+            var proxies = new Dictionary<ProxyApi.GeoProxyMode, WebProxy> { { ProxyApi.GeoProxyMode.NONE, null } };
+            if (proxyApi.ProxyAutoDetectGetFlag && proxyApi.ProxyAutoDetect && !string.IsNullOrEmpty(proxyApi.ProxyAutoDetectUrl))
+            {
+                proxies[ProxyApi.GeoProxyMode.AUTODETECT] = new WebProxy(proxyApi.ProxyAutoDetectUrl);
+            }
+            if (proxyApi.ProxyAutoConfigGetFlag && !string.IsNullOrEmpty(proxyApi.ProxyAutoConfigProxyUrl))
+            {
+                proxies[ProxyApi.GeoProxyMode.CONFIGURL] = new WebProxy(proxyApi.ProxyAutoConfigProxyUrl);
+            }
+            if (proxyApi.ProxyServerGetFlag && !string.IsNullOrEmpty(proxyApi.ProxyServerUrl))
+            {
+                // 除外リストの空の項目はすべてを除外してしまうため、空のときは渡さない
+                var bypassList = string.IsNullOrEmpty(proxyApi.ProxyServerBypass) ? null : proxyApi.GetServerBypassList;
+                proxies[ProxyApi.GeoProxyMode.SERVER] = new WebProxy(proxyApi.ProxyServerUrl, false, bypassList);
+            }
+
+            // 最後に使用したモード、残りのモード、プロキシ無しの順に試し、つながったモードを保存する
+            var modes = new[] { (ProxyApi.GeoProxyMode)proxyApi.ProxyLastUseMode, ProxyApi.GeoProxyMode.AUTODETECT,
+                                ProxyApi.GeoProxyMode.CONFIGURL, ProxyApi.GeoProxyMode.SERVER, ProxyApi.GeoProxyMode.NONE };
+            WebException error = null;
+            foreach (var mode in modes.Distinct().Where(proxies.ContainsKey))
+            {
+                try
+                {
+                    var reply = Request(url, body, proxies[mode], credentials);
+                    RegistryHelper.SaveProxySuccessMode((int)mode);
+                    return reply;
+                }
+                catch (WebException ex)
+                {
+                    error = ex;
+                }
+            }
+            throw error;
+        }
+
+        /// <summary>
         /// 指定したプロキシ（nullは直接）でリクエストを送信します。
         /// </summary>
-        private static byte[] Request(string url, byte[] body, IWebProxy proxy)
+        private static byte[] Request(string url, byte[] body, WebProxy proxy, ICredentials credentials)
         {
             var request = (HttpWebRequest)WebRequest.Create(url);
+            if (proxy != null)
+            {
+                proxy.Credentials = credentials;
+            }
             request.Proxy = proxy;
             if (body != null)
             {

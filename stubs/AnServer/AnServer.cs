@@ -47,7 +47,7 @@ namespace AnServer
         {
             using (var server = new Server(args[0]))
             {
-                Console.WriteLine("Listening at " + server._settings["Profile"]["ServerURL"]);
+                Console.WriteLine("Listening on " + server._listener.LocalEndpoint + " for " + server._settings["Profile"]["ServerURL"]);
                 Thread.Sleep(Timeout.Infinite);
             }
         }
@@ -58,7 +58,7 @@ namespace AnServer
             WriteRegistry();
             _listener = new TcpListener(IPAddress.Loopback, new Uri(_settings["Profile"]["ServerURL"]).Port);
             _listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
+            new Thread(() => Serve(_listener, Answer)) { IsBackground = true }.Start();
         }
 
         public void Dispose()
@@ -88,8 +88,6 @@ namespace AnServer
             Registry.LocalMachine.DeleteSubKeyTree(RegistryKey, false);
             var profile = _settings["Profile"];
             profile["AccessToken"] = Convert.ToBase64String(Encoding.ASCII.GetBytes(_settings["Server"]["AuthKey"]));
-            if (!profile.ContainsKey("ProxyUserPassword"))
-                profile["ProxyUserPassword"] = "";
 
             foreach (var section in SectionKeys.Where(x => _settings.ContainsKey(x.Key)))
             {
@@ -113,14 +111,17 @@ namespace AnServer
             }
         }
 
-        private void Serve()
+        /// <summary>
+        /// Answers the listener's connections one at a time until it is stopped.
+        /// </summary>
+        public static void Serve(TcpListener listener, Action<Stream> answer)
         {
             while (true)
             {
                 TcpClient client;
                 try
                 {
-                    client = _listener.AcceptTcpClient();
+                    client = listener.AcceptTcpClient();
                 }
                 catch (Exception)
                 {
@@ -132,10 +133,7 @@ namespace AnServer
                 {
                     try
                     {
-                        var reply = Encoding.UTF8.GetBytes(Handle(stream));
-                        var head = "HTTP/1.1 200 OK\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: " + reply.Length + "\r\nConnection: close\r\n\r\n";
-                        stream.Write(Encoding.ASCII.GetBytes(head), 0, head.Length);
-                        stream.Write(reply, 0, reply.Length);
+                        answer(stream);
                     }
                     catch (Exception ex)
                     {
@@ -143,6 +141,14 @@ namespace AnServer
                     }
                 }
             }
+        }
+
+        private void Answer(Stream stream)
+        {
+            var reply = Encoding.UTF8.GetBytes(Handle(stream));
+            var head = "HTTP/1.1 200 OK\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: " + reply.Length + "\r\nConnection: close\r\n\r\n";
+            stream.Write(Encoding.ASCII.GetBytes(head), 0, head.Length);
+            stream.Write(reply, 0, reply.Length);
         }
 
         private static string ReadLine(Stream stream)
@@ -159,21 +165,31 @@ namespace AnServer
         }
 
         /// <summary>
-        /// Reads one request and returns the JSON reply.
+        /// Reads one HTTP request: returns its request line, and gives its headers and body.
         /// </summary>
-        private string Handle(Stream stream)
+        public static string ReadRequest(Stream stream, out Dictionary<string, string> headers, out byte[] body)
         {
-            var target = ReadLine(stream).Split(' ')[1];
-            var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            var request = ReadLine(stream);
+            headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             for (var line = ReadLine(stream); line.Length > 0; line = ReadLine(stream))
                 headers[line.Substring(0, line.IndexOf(':'))] = line.Substring(line.IndexOf(':') + 1).Trim();
 
-            var body = new byte[headers.ContainsKey("Content-Length") ? int.Parse(headers["Content-Length"]) : 0];
+            body = new byte[headers.ContainsKey("Content-Length") ? int.Parse(headers["Content-Length"]) : 0];
             if (headers.ContainsKey("Expect") && body.Length > 0)
                 stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"), 0, 25);
             for (int read = 0; read < body.Length; )
                 read += stream.Read(body, read, body.Length - read);
+            return request;
+        }
 
+        /// <summary>
+        /// Reads one request and returns the JSON reply.
+        /// </summary>
+        private string Handle(Stream stream)
+        {
+            Dictionary<string, string> headers;
+            byte[] body;
+            var target = ReadRequest(stream, out headers, out body).Split(' ')[1];
             var uri = new Uri(new Uri("http://localhost/"), target);
             if (uri.AbsolutePath.EndsWith("/SetWindowsLocationLog"))
                 return SetWindowsLocationLog(body);
