@@ -154,7 +154,8 @@ namespace DalnoRen.An.Client.WinApp.Helpers
 
             }
 
-            //ログファイルを29個だけ残して削除する
+            //ログファイルを29個だけ残して削除する（ファイル名の日付で古い順に並べる）
+            logFilesPath.Sort(StringComparer.Ordinal);
             if (logFilesPath.Count > 29)
             {
                 int count = logFilesPath.Count - 29;

@@ -1,6 +1,7 @@
 using DalnoRen.An.Client.WinApp.Command;
 using DalnoRen.An.Client.WinApp.Helpers;
 using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -83,6 +84,23 @@ namespace DalnoRen.An.Client.WinApp.Tests
 
             var line = Assert.Single(ReportLines());
             Assert.EndsWith("\"I\",\"CommandTests\",\"Report\",\"say \"\"hi\"\"\"", line);
+        }
+
+        [Fact]
+        public void LogCleanupDeletesTheOldestLogsAndEveryOtherFile()
+        {
+            Start();
+            ReportLogHelper.Execute("I", "CommandTests", "Cleanup", "today");
+            foreach (var file in Directory.GetFiles(ReportDir).Where(x => !x.EndsWith(ReportName)))
+                File.Delete(file);
+            var names = Enumerable.Range(0, 31).Select(i => new DateTime(2026, 1, 1).AddDays(i).ToString("yyyyMMdd") + "_C0001_1001_L.log").ToList();
+            foreach (var name in names)
+                File.WriteAllText(ReportDir + @"\" + name, "");
+            File.WriteAllText(ReportDir + @"\lock.tmp", "");
+
+            ReportLogHelper.DeleteLogFile();
+
+            Assert.Equal(names.Skip(2).Concat(new[] { ReportName }), Directory.GetFiles(ReportDir).Select(Path.GetFileName).OrderBy(x => x));
         }
     }
 }

@@ -21,8 +21,12 @@ namespace DalnoRen.An.Client.WinApp.Tests
             + "[Profile]\nServerURL=http://127.0.0.1:18931/\nCompanyId=C0001\nDeviceId=1001\n"
             + "[AssetConfig]\nIsGetLocationLog=1\n";
 
-        private static readonly string ReportFile = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)
-            + @"\MOTEX\DalnoRenAnClient\Reports\LocationModule\" + DateTime.UtcNow.ToString("yyyyMMdd") + "_C0001_1001_L.log";
+        protected static readonly string ReportDir = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)
+            + @"\MOTEX\DalnoRenAnClient\Reports\LocationModule";
+
+        protected static readonly string ReportName = DateTime.UtcNow.ToString("yyyyMMdd") + "_C0001_1001_L.log";
+
+        private static readonly string ReportFile = ReportDir + @"\" + ReportName;
 
         private long _reportStart;
 
