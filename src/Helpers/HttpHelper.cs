@@ -23,9 +23,8 @@ namespace DalnoRen.An.Client.WinApp.Helpers
         /// <param name="locs">送信する位置情報</param>
         public static Responce SetWindowsLocationLog(List<Location> locs)
         {
-            return Send<Responce>("SetWindowsLocationLog", () =>
+            return Send<Responce>("SetWindowsLocationLog", mobile =>
             {
-                var mobile = RegistryHelper.LoadMobile();
                 return new SetWindowsLocationLogRequest
                 {
                     Header = new Header { Company = mobile.CompanyId, Mobile = int.Parse(mobile.DeviceId), Auth = mobile.AuthKey },
@@ -56,16 +55,17 @@ namespace DalnoRen.An.Client.WinApp.Helpers
         /// リクエストを送信し、応答を読み込みます。
         /// </summary>
         /// <param name="api">ServerURL以降のパス</param>
-        /// <param name="request">POSTする本文を作る関数（nullはGET）</param>
-        private static T Send<T>(string api, Func<object> request) where T : Responce, new()
+        /// <param name="request">端末情報からPOSTする本文を作る関数（nullはGET）</param>
+        private static T Send<T>(string api, Func<Mobile, object> request) where T : Responce, new()
         {
             try
             {
-                var url = RegistryHelper.LoadMobile().ServerURL + api;
+                var mobile = RegistryHelper.LoadMobile();
+                var url = mobile.ServerURL + api;
                 byte[] body = null;
                 if (request != null)
                 {
-                    var data = request();
+                    var data = request(mobile);
                     using (var stream = new MemoryStream())
                     {
                         new DataContractJsonSerializer(data.GetType()).WriteObject(stream, data);
