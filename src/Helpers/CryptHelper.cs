@@ -1,6 +1,6 @@
 /*
  * Encrypt turns a string into Base64 AES ciphertext using one lazily built static provider.
- * Decrypt turns Base64 text back into a string.
+ * Decrypt turns that Base64 ciphertext back into the original string.
  */
 using System;
 using System.Security.Cryptography;
@@ -64,11 +64,15 @@ namespace DalnoRen.An.Client.WinApp.Helpers
             if (string.IsNullOrEmpty(encrypted))
                 return encrypted;
 
+            Initialize();
             // Null or empty input was returned above; any other input must be valid Base64, or
             // FromBase64String throws FormatException.
             byte[] encodeBytes = Convert.FromBase64String(encrypted);
 
-            return Encoding.ASCII.GetString(encodeBytes);
+            using (var decTransform = AesProvider.CreateDecryptor())
+            {
+                return Encoding.Unicode.GetString(decTransform.TransformFinalBlock(encodeBytes, 0, encodeBytes.Length));
+            }
         }
     }
 }

@@ -7,6 +7,7 @@
  * entry it received and answers no error. geocode?latlng=LAT,LNG answers with the nearest entry
  * of places.txt, as a Google-style reverse-geocoding reply with address components.
  */
+using DalnoRen.An.Client.WinApp.Helpers;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -87,7 +88,7 @@ namespace AnServer
         {
             Registry.LocalMachine.DeleteSubKeyTree(RegistryKey, false);
             var profile = _settings["Profile"];
-            profile["AccessToken"] = Convert.ToBase64String(Encoding.ASCII.GetBytes(_settings["Server"]["AuthKey"]));
+            profile["AccessToken"] = CryptHelper.Encrypt(_settings["Server"]["AuthKey"]);
 
             foreach (var section in SectionKeys.Where(x => _settings.ContainsKey(x.Key)))
             {
