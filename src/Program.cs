@@ -39,7 +39,17 @@ namespace DalnoRen.An.Client.WinApp
                 {
                     // A zero timeout makes this a non-blocking check, so a second instance exits
                     // at once.
-                    if (!mutex.WaitOne(0, false))
+                    bool acquired;
+                    try
+                    {
+                        acquired = mutex.WaitOne(0, false);
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                        // The previous owner ended without releasing it; the mutex is ours now.
+                        acquired = true;
+                    }
+                    if (!acquired)
                     {
                         Console.WriteLine("Don'T multi boot DalnorenAnClientWinApp.exe");
                         return;
