@@ -2,7 +2,8 @@
  * Unprotects Windows DPAPI data through CryptUnprotectData in Crypt32. Decrypt copies the
  * encrypted bytes to unmanaged memory and calls the API with the local-machine flag, no entropy
  * and no prompt. It then copies the output back and reads it as UTF-16 text. Every failure path
- * yields an empty string, and exceptions are also reported through ReportLogHelper.
+ * yields an empty string, and exceptions are also reported through ReportLogHelper. Both unmanaged
+ * blocks are freed before it returns.
  */
 using System;
 using System.Runtime.InteropServices;
@@ -106,6 +107,12 @@ namespace DalnoRen.An.Client.WinApp.Helpers
             {
                 ReportLogHelper.Execute("E","CryptProtect","Decrypt",ex.Message);
                 return string.Empty;
+            }
+            finally
+            {
+                // Both blocks are released on every path: the input copy and the API's output.
+                Marshal.FreeHGlobal(encBlob.pbData);
+                Marshal.FreeHGlobal(cryptBlob.pbData);
             }
         }
 

@@ -1,7 +1,8 @@
 /*
  * Stand-in for Windows' Crypt32.dll, which does not exist here: the program's config maps
  * Crypt32.dll to this library. Its CryptUnprotectData hands the stored bytes back unchanged, so
- * the registry's ProxyUserPassword holds the UTF-16 bytes of the password.
+ * the registry's ProxyUserPassword holds the UTF-16 bytes of the password. The output block comes
+ * from malloc, and the caller frees it (Marshal.FreeHGlobal is free under Mono).
  */
 #include <stdlib.h>
 #include <string.h>
