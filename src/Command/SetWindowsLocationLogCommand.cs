@@ -57,7 +57,7 @@ namespace DalnoRen.An.Client.WinApp.Command
             // エラー時
             if (restMsg.Error != null)
             {
-                if (8.Equals(restMsg.Error.Code))
+                if (Consts.RES_ERRORCODE_RESTRICTED.Equals(restMsg.Error.Code))
                 {
                     DBHelper.ExecuteRestricted();
                 }
