@@ -27,7 +27,7 @@ namespace DalnoRen.An.Client.WinApp.Helpers
         public const int RES_ERRORCODE_RESTRICTED = 8;
 
         /// <summary>
-        /// 更新画面表示間隔
+        /// 報告ログの保管期間（日数）
         /// </summary>
         public const int REPORT_PERIOD = 29;
         

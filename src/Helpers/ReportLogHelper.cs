@@ -156,9 +156,9 @@ namespace DalnoRen.An.Client.WinApp.Helpers
 
             //ログファイルを29個だけ残して削除する（ファイル名の日付で古い順に並べる）
             logFilesPath.Sort(StringComparer.Ordinal);
-            if (logFilesPath.Count > 29)
+            if (logFilesPath.Count > Consts.REPORT_PERIOD)
             {
-                int count = logFilesPath.Count - 29;
+                int count = logFilesPath.Count - Consts.REPORT_PERIOD;
                 for (int i = 0; i <= count - 1; i++)
                 {
                     File.Delete(logFilesPath[i]);
