@@ -16,13 +16,13 @@ namespace DalnoRen.An.Client.WinApp.Helpers
         #region ネイティブメソッド
         [DllImport("Crypt32.dll", SetLastError = true, CharSet = CharSet.Auto)]
         private static extern bool CryptUnprotectData(
-            ref CryptProtect.DATA_BLOB pDataIn,
+            ref DATA_BLOB pDataIn,
             string szDataDescr,
-            ref CryptProtect.DATA_BLOB pOptionalEntropy,
+            ref DATA_BLOB pOptionalEntropy,
             IntPtr pvReserved,
-            ref CryptProtect.CRYPTPROTECT_PROMPTSTRUCT pPromptStruct,
+            ref CRYPTPROTECT_PROMPTSTRUCT pPromptStruct,
             int dwFlags,
-            ref CryptProtect.DATA_BLOB pDataOut
+            ref DATA_BLOB pDataOut
             );
 
         #endregion
@@ -118,6 +118,6 @@ namespace DalnoRen.An.Client.WinApp.Helpers
 
         //暗号化、複合化時のオプション
         private const int CRYPTPROTECT_LOCAL_MACHINE = 0x04;
-        private static IntPtr NullPtr = (IntPtr)((int)0);
+        private static IntPtr NullPtr = IntPtr.Zero;
     }
 }
