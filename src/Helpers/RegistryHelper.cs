@@ -141,9 +141,9 @@ namespace DalnoRen.An.Client.WinApp.Helpers
                 return retList;
             }
 
-            foreach (var vvv in results)
+            foreach (var result in results)
             {
-                retList.Add(vvv);
+                retList.Add(result);
             }
 
             return retList;
