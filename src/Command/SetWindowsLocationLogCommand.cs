@@ -13,7 +13,7 @@ namespace DalnoRen.An.Client.WinApp.Command
 {
     public class SetWindowsLocationLogCommand : IExecuteCommand
     {
-        private const int LIMIT_LOADALERTLOG_COUNT = 100;
+        private const int LIMIT_LOADLOCATIONLOG_COUNT = 100;
 
         // 便宜的にレポートログで使うのでクラスフィールド化
         private string _className;
@@ -24,7 +24,7 @@ namespace DalnoRen.An.Client.WinApp.Command
         public void Execute()
         {
 
-            var locs = DBHelper.LoadLocations(LIMIT_LOADALERTLOG_COUNT);
+            var locs = DBHelper.LoadLocations(LIMIT_LOADLOCATIONLOG_COUNT);
             if (locs == null || !locs.Any())
             {
                 ReportLogHelper.Execute("D", "SetWindowsLocationLogCommand", "Execute", "None LocationLog.");
